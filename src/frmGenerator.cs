@@ -51,6 +51,10 @@ namespace OPCWatchEm
                 {
                     MessageBox.Show("Could not locate DT.SCR.");
                 }
+                catch (System.IO.IOException)
+                {
+                    MessageBox.Show("Could not locate DT.SCR.");
+                }
             }
             catch (System.IO.DirectoryNotFoundException)
             {
@@ -65,6 +69,10 @@ namespace OPCWatchEm
                 {
                     MessageBox.Show("Could not locate DT.SCR.");
                 }
+                catch (System.IO.IOException)
+                {
+                    MessageBox.Show("Could not locate DT.SCR.");
+                }
             }
             catch (System.IO.IOException)
             {
@@ -76,6 +84,10 @@ namespace OPCWatchEm
                     MessageBox.Show("Could not locate DT.SCR.");
                 }
                 catch (System.IO.DirectoryNotFoundException)
+                {
+                    MessageBox.Show("Could not locate DT.SCR.");
+                }
+                catch (System.IO.IOException)
                 {
                     MessageBox.Show("Could not locate DT.SCR.");
                 }

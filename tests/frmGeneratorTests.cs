@@ -84,13 +84,18 @@ namespace OPCWatchEm.Tests
         }
 
         [Fact]
-        public void GenerateWithNoScriptSaysSoAndCancelWritesNothing()
+        public void GenerateWithNoReadableScriptSaysSoAndCancelWritesNothing()
         {
             Directory.CreateDirectory(Path.Combine(folder, "D:", "DeltaV", "DVDATA", "download"));
 
             Generate("Cancel", 0, "Controller/OInteg");
+            // A C: copy held open with no sharing fails to read with a plain IOException.
+            WriteScript("C", "NODE NAME='CTRL1' TYPE=CTRL");
+            using (File.Open(Path.Combine(folder, "C:", "DeltaV", "DVDATA", "download", "DT.SCR"), FileMode.Open,
+                FileAccess.Read, FileShare.None))
+                Generate("Cancel", 0, "Controller/OInteg");
 
-            Assert.Equal(new[] { "Could not locate DT.SCR." }, messages);
+            Assert.Equal(new[] { "Could not locate DT.SCR.", "Could not locate DT.SCR." }, messages);
             Assert.Empty(Directory.GetFiles(folder));
         }
 
