@@ -95,8 +95,8 @@ namespace OPCWatchEm
 
             if(document!=null)
             { 
-                // Splitting on '\n' alone leaves any '\r' at each line's end, so the 5 characters
-                // removed per device line count that '\r'.
+                // A device line reads e.g. NODE NAME='CTRL1' TYPE=CTRL: its name stands between the
+                // first and second '=', before the 5 characters " TYPE".
                 string[] splitDoc = document.Split(new char[] { '\n' });
                 string retVal = null;
                 foreach (string line in splitDoc)
@@ -107,10 +107,9 @@ namespace OPCWatchEm
                         // these checks are separate ifs and not else-ifs.
                         if(line.Contains("TYPE=CTRL") || line.Contains("TYPE=PKCTRL") || line.Contains("TYPE=SISCTRL"))
                         {
-                            // Takes the text after the first '=' on a matching line, then drops
-                            // its last 5 characters, which must be the type suffix and line
-                            // ending; a line whose text after '=' is under 5 characters throws
-                            // here.
+                            // Takes the text between the first and second '=' on a matching
+                            // line, then drops its last 5 characters, which must be " TYPE"; a
+                            // line whose text there is under 5 characters throws here.
                             retVal = line.Split(new char[] { '=' })[1];
                             retVal = retVal.Remove(retVal.Length - 5);
                             retVal = retVal.Trim(new char[] { '\'' });
