@@ -170,11 +170,11 @@ namespace OPCWatchEm
                 if (workstations != null)
                 {
                     tcGenerator.SelectTab(1);
-                    foreach (string ctrl in workstations)
+                    foreach (string workstation in workstations)
                     {
                         foreach (string checkedIt in tcGenerator.SelectedTab.Controls.OfType<CheckedListBox>().Single().CheckedItems)
                         {
-                            paths.Add(ctrl + "/" + checkedIt.ToUpper() + ".CV");
+                            paths.Add(workstation + "/" + checkedIt.ToUpper() + ".CV");
                         }
                     }
                 }
@@ -182,11 +182,11 @@ namespace OPCWatchEm
                 if (cIOCs != null)
                 {
                     tcGenerator.SelectTab(2);
-                    foreach (string ctrl in cIOCs)
+                    foreach (string cIOC in cIOCs)
                     {
                         foreach (string checkedIt in tcGenerator.SelectedTab.Controls.OfType<CheckedListBox>().Single().CheckedItems)
                         {
-                            paths.Add(ctrl + "/" + checkedIt.ToUpper() + ".CV");
+                            paths.Add(cIOC + "/" + checkedIt.ToUpper() + ".CV");
                         }
                     }
                 }
